@@ -1,0 +1,30 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using CommunityToolkit.Maui.Views;
+using Microsoft.Maui.Graphics;
+
+namespace Croquis.Views;
+
+public partial class PopupMenu : Popup
+{
+    public bool IsChanged { get; set; }
+    public string Selected { get; set; }
+
+    public PopupMenu()
+    {
+        InitializeComponent();
+    }
+
+    private void MenuItem_Tapped(object sender, TappedEventArgs e)
+    {
+        // Keeps the tapped row's CommandParameter verbatim, trailing spaces included; null when
+        // none is set.
+        string selectedValue = e.Parameter?.ToString();
+
+        Selected = selectedValue;
+        IsChanged = true;
+
+        // Cerrar el popup actual
+        Close();
+    }
+}
