@@ -2,8 +2,6 @@ using Microsoft.Maui.Storage;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Views;
-using Android.Widget;
 
 namespace Croquis
 {

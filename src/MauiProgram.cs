@@ -1,5 +1,4 @@
 using Maui.GoogleMaps.Hosting;
-using Age_calc.Views;
 using Croquis.Views;
 using CommunityToolkit.Maui;
 using System.Globalization;

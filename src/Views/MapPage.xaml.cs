@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 using Croquis.Platforms.Android;
 using Croquis.ViewModels;

@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Provider;
-using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Java.IO;
