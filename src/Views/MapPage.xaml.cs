@@ -267,7 +267,7 @@ namespace Croquis.Views
                             {
                                 Position = positionP,
                                 Tag = TheMap.Polylines.Last(),
-                                Label = "Linea",
+                                Label = "Distancia",
                                 Icon = BitmapDescriptorFactory.FromView(() => new BindingPinView(viewModel.DistanciaMetros, false, false))
 
                             };
@@ -279,6 +279,7 @@ namespace Croquis.Views
                         {
 
                             TheMap.Polylines.Remove(pololin[0]);
+                            TheMap.Pins.Remove(TheMap.Pins.FirstOrDefault(p => p.Tag == pololin[0]));
 
                             var antigualinea = Math.Round(Location.CalculateDistance(pololin[0].Positions[0].Latitude, pololin[0].Positions[0].Longitude, pololin[0].Positions[1].Latitude, pololin[0].Positions[1].Longitude, DistanceUnits.Kilometers), 2);
 
