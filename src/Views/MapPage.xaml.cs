@@ -475,7 +475,7 @@ namespace Croquis.Views
                     paint.Color = SKColors.Black;
                     paint.TextSize = 40;
                     paint.TextAlign = SKTextAlign.Center;
-                    canvas.DrawText("DISTANCIA: " + viewModel.Distancia.ToString() + " m      NODOS: " + viewModel.Nodos.ToString(), ap.Width / 2, 50, paint);
+                    canvas.DrawText("DISTANCIA: " + Math.Round(viewModel.Distancia * 1000, 2).ToString() + " m      NODOS: " + viewModel.Nodos.ToString(), ap.Width / 2, 50, paint);
                 }
             }
 
