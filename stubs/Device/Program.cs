@@ -47,12 +47,10 @@ namespace Croquis.Dispositivo
                 actividad.Intent.PutExtra("returnPath", true);
             }
             Llamar("OnCreate", new object[] { null });
-            ((IView)actividad.Ventana.Page).Measure(Pantalla.Ancho, Pantalla.Alto);
-            ((IView)actividad.Ventana.Page).Arrange(new Rect(0, 0, Pantalla.Ancho, Pantalla.Alto));
             Llamar("OnResume", null);
-            Vaciar();
-
             var pantalla = new Pantalla(actividad.Ventana);
+            ((IView)pantalla.Mapa).Arrange(new Rect(0, 0, Pantalla.Ancho, Pantalla.Alto)); // el mapa ocupa la pantalla
+            Vaciar();
             pantalla.Imprimir();
             string linea;
             while (!actividad.IsFinishing && (linea = Console.ReadLine()) != null)
