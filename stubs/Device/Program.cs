@@ -1,7 +1,6 @@
 // Teléfono sustituto (no hay Android en estas máquinas): arranca Croquis como Android, con la clase
 // [Application] y después la actividad MainLauncher con su Intent, y lee toques de la entrada estándar,
 // uno por línea; tras cada uno imprime la pantalla como texto. Ver README.md.
-using System.Globalization;
 using System.Reflection;
 using Android.App;
 using Android.Content;
@@ -20,7 +19,6 @@ namespace Croquis.Dispositivo
         static void Main(string[] args)
         {
             SynchronizationContext.SetSynchronizationContext(bucle);
-            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("es-ES"); // idioma del teléfono
             DispatcherProvider.SetCurrent(bucle);
             Permiso.Conceder();
             var indice = Array.IndexOf(args, "--gps");
