@@ -173,7 +173,7 @@ namespace Android.Provider
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 }
 
 namespace Android

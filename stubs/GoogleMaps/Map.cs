@@ -8,13 +8,12 @@ namespace Maui.GoogleMaps
 {
     public readonly record struct Position(double Latitude, double Longitude);
 
-    public enum MapType { Street, Satellite, Hybrid, Terrain, None }
+    public enum MapType { Street, Satellite, Hybrid, Terrain }
 
     public class MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
     {
         public Position Center { get; } = center;
         public double LatitudeDegrees { get; } = latitudeDegrees;
-        public double LongitudeDegrees { get; } = longitudeDegrees;
     }
 
     public class BitmapDescriptor(Func<View> viewFactory)
