@@ -14,6 +14,7 @@ namespace Maui.GoogleMaps
     {
         public Position Center { get; } = center;
         public double LatitudeDegrees { get; } = latitudeDegrees;
+        public double LongitudeDegrees { get; } = longitudeDegrees;
     }
 
     public class BitmapDescriptor(Func<View> viewFactory)
