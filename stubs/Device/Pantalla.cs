@@ -15,7 +15,7 @@ namespace Croquis.Dispositivo
         Page Pagina => ventana.Page;
         Page Arriba => ventana.Navigation.ModalStack.LastOrDefault() ?? Pagina;
         public bool HayPopup => ventana.Navigation.ModalStack.Count > 0;
-        public Map Mapa => Todos(Pagina).OfType<Map>().First();
+        public Map Mapa => Visibles(Pagina, false).OfType<Map>().First();
 
         public void Imprimir()
         {
@@ -69,11 +69,9 @@ namespace Croquis.Dispositivo
 
         static IEnumerable<TapGestureRecognizer> Toques(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>();
 
-        static IEnumerable<View> Todos(Element e) =>
-            ((IVisualTreeElement)e).GetVisualChildren().OfType<View>().SelectMany(h => new[] { h }.Concat(Todos(h)));
-
-        static IEnumerable<View> Visibles(Element e) =>
-            ((IVisualTreeElement)e).GetVisualChildren().OfType<View>().Where(h => h.IsVisible).SelectMany(h => new[] { h }.Concat(Visibles(h)));
+        // Los descendientes de e en orden; con soloVisibles, sin los ocultos ni lo que hay dentro de ellos.
+        static IEnumerable<View> Visibles(Element e, bool soloVisibles = true) =>
+            ((IVisualTreeElement)e).GetVisualChildren().OfType<View>().Where(h => h.IsVisible || !soloVisibles).SelectMany(h => new[] { h }.Concat(Visibles(h, soloVisibles)));
 
         // Lo que muestra un elemento en una línea: texto, [botón], [elemento tocable] o los textos de un contenedor
         // sin nada que tocar; null si es un contenedor con algo que tocar.
