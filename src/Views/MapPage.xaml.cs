@@ -322,7 +322,15 @@ namespace Croquis.Views
             if (statu == PermissionStatus.Granted)
             {
                 
-                Microsoft.Maui.Devices.Sensors.Location currentLocation = await Geolocation.Default.GetLocationAsync();
+                Microsoft.Maui.Devices.Sensors.Location currentLocation = null;
+                try
+                {
+                    currentLocation = await Geolocation.Default.GetLocationAsync();
+                }
+                catch (FeatureNotEnabledException)
+                {
+                    // Con la ubicación apagada no hay posición: el mapa se queda donde está
+                }
                 if (currentLocation != null)
                 {
                     var mapSpan = new MapSpan(new Position(currentLocation.Latitude, currentLocation.Longitude), 0.01, 0.01);
@@ -440,7 +448,15 @@ namespace Croquis.Views
         {
 
             movableFrame.IsVisible = !movableFrame.IsVisible;
-            Microsoft.Maui.Devices.Sensors.Location currentLocation = await Geolocation.Default.GetLocationAsync();
+            Microsoft.Maui.Devices.Sensors.Location currentLocation = null;
+            try
+            {
+                currentLocation = await Geolocation.Default.GetLocationAsync();
+            }
+            catch (Exception ex) when (ex is FeatureNotEnabledException || ex is PermissionException)
+            {
+                // Sin permiso o con la ubicación apagada no hay posición: el mapa se queda donde está
+            }
 
             if (currentLocation != null)
             {

@@ -55,14 +55,27 @@ namespace Croquis.Dispositivo
     sealed class Gps : IGeolocation
     {
         public Location Fijo { get; set; }
+        public bool Apagado { get; set; }
         public Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Fijo);
-        public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Fijo);
+        // Como Android con la ubicación del teléfono apagada: FeatureNotEnabledException.
+        public Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) =>
+            Apagado ? Task.FromException<Location>(new FeatureNotEnabledException("La ubicación del teléfono está apagada")) : Task.FromResult(Fijo);
         public bool IsListeningForeground => false;
-        public bool IsEnabled => Fijo != null;
+        public bool IsEnabled => !Apagado;
         public event EventHandler<GeolocationLocationChangedEventArgs> LocationChanged { add { } remove { } }
         public event EventHandler<GeolocationListeningFailedEventArgs> ListeningFailed { add { } remove { } }
         public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => Task.FromResult(false);
         public void StopListeningForeground() { }
+
+        // "off" apaga la ubicación del teléfono; si no, fija la posición.
+        public void Fijar(string texto)
+        {
+            Apagado = texto == "off";
+            if (!Apagado)
+            {
+                Fijo = Leer(texto);
+            }
+        }
 
         // "LAT,LON" o "LAT LON", con punto decimal.
         public static Location Leer(string texto)

@@ -24,7 +24,7 @@ namespace Croquis.Dispositivo
             var indice = Array.IndexOf(args, "--gps");
             if (indice >= 0)
             {
-                gps.Fijo = Gps.Leer(args[indice + 1]);
+                gps.Fijar(args[indice + 1]);
             }
             var raiz = Directory.CreateTempSubdirectory("telefono-").FullName;
             Console.WriteLine("almacenamiento del teléfono: " + raiz);
@@ -91,7 +91,7 @@ namespace Croquis.Dispositivo
             }
             if (partes[0] is "gps")
             {
-                gps.Fijo = Gps.Leer(resto);
+                gps.Fijar(resto);
                 return;
             }
             if (dialogo != null)
