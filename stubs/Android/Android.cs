@@ -39,6 +39,8 @@ namespace Android.App
             ResultData = data;
         }
 
+        public void SetResult(Result resultCode) => SetResult(resultCode, null);
+
         public void Finish() => IsFinishing = true;
 
         public Java.IO.File GetExternalFilesDir(string type) =>
@@ -59,6 +61,7 @@ namespace Android.Content
         public Dictionary<string, object> Extras { get; } = new();
         public string Action { get; private set; }
         public string Type { get; private set; }
+        public Android.Net.Uri Data { get; private set; }
         public ActivityFlags Flags { get; private set; }
 
         public Intent PutExtra(string name, object value)
@@ -71,7 +74,7 @@ namespace Android.Content
             Extras.TryGetValue(name, out var valor) && valor is bool b ? b : defaultValue;
 
         public Intent SetAction(string action) { Action = action; return this; }
-        public Intent SetType(string type) { Type = type; return this; }
+        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
     }
 
@@ -95,9 +98,16 @@ namespace Android.Content
 
         public static string ArchivoDe(Android.Net.Uri uri) => archivos[uri.ToString()];
 
+        // Sin almacenamiento externo montado el MediaStore no da filas: Insert devuelve null.
+        public static bool SinAlmacenamiento { get; set; }
+
         // Una fila nueva: su archivo es "_data" o RelativePath/DisplayName con la extensión de su tipo MIME.
         public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values)
         {
+            if (SinAlmacenamiento)
+            {
+                return null;
+            }
             var archivo = values.Get("_data") as string;
             if (archivo is null)
             {

@@ -26,6 +26,7 @@ namespace Croquis.Dispositivo
             {
                 gps.Fijar(args[indice + 1]);
             }
+            ContentResolver.SinAlmacenamiento = args.Contains("--sin-almacenamiento");
             var raiz = Directory.CreateTempSubdirectory("telefono-").FullName;
             Console.WriteLine("almacenamiento del teléfono: " + raiz);
             Android.OS.Environment.ExternalStorageDirectory = new Java.IO.File(Path.Combine(raiz, "sdcard"));
@@ -69,7 +70,7 @@ namespace Croquis.Dispositivo
             {
                 var datos = actividad.ResultData;
                 var ruta = datos?.Extras.GetValueOrDefault("path") as Android.Net.Uri;
-                Console.WriteLine($"actividad terminada: resultado {actividad.ResultCode}, acción {datos?.Action}, tipo {datos?.Type}, flags {datos?.Flags}, path {ruta}"
+                Console.WriteLine($"actividad terminada: resultado {actividad.ResultCode}, acción {datos?.Action}, datos {datos?.Data}, tipo {datos?.Type}, flags {datos?.Flags}, path {ruta}"
                     + (ruta is null ? "" : " = " + Pantalla.Archivo(ContentResolver.ArchivoDe(ruta))));
             }
         }

@@ -30,9 +30,11 @@ public class FinalizarTests
     public void Con_returnPath_guarda_el_PNG_en_Pictures_croquis_y_lo_devuelve_a_la_app()
     {
         var salida = Telefono.Correr("--returnPath", toques.Append("map 1 1").ToArray());
-        Assert.Matches("actividad terminada: resultado Ok, acción android.intent.action.SEND, tipo image/jpeg, flags GrantReadUriPermission, "
-            + "path content://media/external/images/media/1 = \\S+/sdcard/Pictures/croquis/croquis.png \\(PNG 720x1280\\)\n$", salida);
+        Assert.Matches("actividad terminada: resultado Ok, acción android.intent.action.SEND, datos content://media/external/images/media/1, tipo image/png, "
+            + "flags GrantReadUriPermission, path content://media/external/images/media/1 = \\S+/sdcard/Pictures/croquis/croquis.png \\(PNG 720x1280\\)\n$", salida);
         Assert.DoesNotContain("hoja de compartir", salida);
         Assert.DoesNotContain("> map 1 1", salida);
+        // Sin almacenamiento no hay imagen guardada: la app que llamó lo sabe por Canceled.
+        Assert.EndsWith("actividad terminada: resultado Canceled, acción , datos , tipo , flags , path \n", Telefono.Correr("--returnPath --sin-almacenamiento", toques));
     }
 }

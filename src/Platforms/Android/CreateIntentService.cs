@@ -70,7 +70,7 @@ public static class CreateIntentService
                     uri = MainActivity.Instance.ContentResolver?.Insert(MediaStore.Images.Media.ExternalContentUri, values);
 
                     var outputStream = MainActivity.Instance.ContentResolver?.OpenOutputStream(uri);
-                    var inputStreamGit = MainActivity.Instance.ContentResolver?.OpenInputStream(uriInternalFile);
+                    using var inputStreamGit = MainActivity.Instance.ContentResolver?.OpenInputStream(uriInternalFile);
 
                     // Bytes come from ToArray, which copies the whole buffer regardless of
                     // Position.
@@ -78,7 +78,10 @@ public static class CreateIntentService
                     outputStream.Flush();
                     outputStream.Close();
                 }
-                catch { }
+                catch
+                {
+                    throw; // Sin fila o sin imagen escrita no hay ruta que devolver: la responde el catch de fuera
+                }
 
             }
             else
@@ -94,11 +97,11 @@ public static class CreateIntentService
             values.Put(MediaStore.Images.Media.InterfaceConsts.IsPending, 1);
 
             Intent returnIntent = new Intent();
-            // The URI is passed as a "path" extra, and read permission is granted so the caller
-            // can open it.
+            // The URI is passed as a "path" extra and as the intent's data, where the read
+            // permission is granted so the caller can open it.
             returnIntent.PutExtra("path",uri); // The content URI is valid for the activity
             returnIntent.SetAction(Intent.ActionSend);
-            returnIntent.SetType("image/jpeg");
+            returnIntent.SetDataAndType(uri, "image/png");
             returnIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
 
             // Returns the result to the calling activity and closes this one, ending the sketch
@@ -106,8 +109,11 @@ public static class CreateIntentService
             MainActivity.Instance.SetResult(global::Android.App.Result.Ok, returnIntent);
             MainActivity.Instance.Finish(); // Close the activit
         }
-        catch { 
-        
+        catch
+        {
+            // La imagen no se guardó o no se devolvió: la actividad que llamó recibe Canceled
+            MainActivity.Instance.SetResult(global::Android.App.Result.Canceled);
+            MainActivity.Instance.Finish();
         }
     }
 
