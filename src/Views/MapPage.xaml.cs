@@ -483,7 +483,8 @@ namespace Croquis.Views
 #else
             bool ReturnPath=false;
 #endif
-            var ap = SKBitmap.Decode(await TheMap.TakeSnapshot());
+            using var captura = await TheMap.TakeSnapshot();
+            using var ap = SKBitmap.Decode(captura);
             using (var canvas = new SKCanvas(ap))
             {
                 using (var paint = new SKPaint())
