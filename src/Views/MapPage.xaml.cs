@@ -46,28 +46,26 @@ namespace Croquis.Views
         private async Task AddNewPinAsync(Position pin)
         {
             string display;
-            int lettercased;
+            int maxLength;
 
             if (viewModel.Elemento == "Texto")
             {
                 display = "Introduce el texto";
-                lettercased = -1;
+                maxLength = -1;
 
             }
             else
             {
                 display = "Introduce la letra o símbolo";
-                lettercased = 1;
+                maxLength = 1;
             }
 
-            var positivebutton = "Aceptar";
-            var Negativebutton = "Cancelar";
-            var textresult = await DisplayPromptAsync(display, null, positivebutton, Negativebutton, null, lettercased);
+            var textresult = await DisplayPromptAsync(display, null, "Aceptar", "Cancelar", null, maxLength);
 
 
             if (!string.IsNullOrEmpty(textresult))
             {
-                var Pins = new Pin
+                var nuevoPin = new Pin
                 {
                     Label = viewModel.Elemento,
                     Position = new Position(pin.Latitude, pin.Longitude),
@@ -80,7 +78,7 @@ namespace Croquis.Views
 
 
                 };
-                TheMap.Pins.Add(Pins);
+                TheMap.Pins.Add(nuevoPin);
 
 
 
@@ -205,14 +203,14 @@ namespace Croquis.Views
                         TheMap.Pins.Remove(clickedPin);
                         viewModel.Nodos--;
 
-                        var pololin = TheMap.Polylines.Where(linea => linea.Positions.Contains(clickedPin.Position)).ToList();
+                        var lineas = TheMap.Polylines.Where(linea => linea.Positions.Contains(clickedPin.Position)).ToList();
 
-                        if (pololin.Count == 2)
+                        if (lineas.Count == 2)
                         {
                             double antigualinea = 0;
 
-                            List<Position> nuevaDistancia = new List<Position>();
-                            foreach (var item in pololin)
+                            List<Position> nuevaLinea = new List<Position>();
+                            foreach (var item in lineas)
                             {
                                 antigualinea = antigualinea + Math.Round(Location.CalculateDistance(item.Positions[0].Latitude, item.Positions[0].Longitude, item.Positions[1].Latitude, item.Positions[1].Longitude, DistanceUnits.Kilometers), 2);
 
@@ -221,7 +219,7 @@ namespace Croquis.Views
                                 {
                                     if (!position.Equals(clickedPin.Position))
                                     {
-                                        nuevaDistancia.Add(position);
+                                        nuevaLinea.Add(position);
                                     }
                                 }
 
@@ -248,19 +246,19 @@ namespace Croquis.Views
                                 StrokeWidth = 2,
                                 Positions =
         {
-            nuevaDistancia[0],
-            nuevaDistancia[1]
+            nuevaLinea[0],
+            nuevaLinea[1]
         }
                             });
 
 
-                            var nuevadistancia = Math.Round(Location.CalculateDistance(nuevaDistancia[0].Latitude, nuevaDistancia[0].Longitude, nuevaDistancia[1].Latitude, nuevaDistancia[1].Longitude, DistanceUnits.Kilometers), 2);
+                            var nuevadistancia = Math.Round(Location.CalculateDistance(nuevaLinea[0].Latitude, nuevaLinea[0].Longitude, nuevaLinea[1].Latitude, nuevaLinea[1].Longitude, DistanceUnits.Kilometers), 2);
 
                             viewModel.Distancia = Math.Round(viewModel.Distancia + nuevadistancia - antigualinea, 2); // Sumamos la distancia de todos los nodos
                             viewModel.DistanciaMetros = Math.Round(viewModel.Distancia * 1000, 2).ToString() + " m";
 
 
-                            Position positionP = new Position((nuevaDistancia[0].Latitude + nuevaDistancia[1].Latitude) / 2, (nuevaDistancia[0].Longitude + nuevaDistancia[1].Longitude) / 2);//Se le pasa como instancia a pinDistancia para ver donde se pondra el texto de la distancia
+                            Position positionP = new Position((nuevaLinea[0].Latitude + nuevaLinea[1].Latitude) / 2, (nuevaLinea[0].Longitude + nuevaLinea[1].Longitude) / 2);//Se le pasa como instancia a pinDistancia para ver donde se pondra el texto de la distancia
 
 
                             var pinDistancia = new Pin()
@@ -275,13 +273,13 @@ namespace Croquis.Views
                             TheMap.Pins.Add(pinDistancia);
                         }
                       
-                        else if (pololin.Count == 1)
+                        else if (lineas.Count == 1)
                         {
 
-                            TheMap.Polylines.Remove(pololin[0]);
-                            TheMap.Pins.Remove(TheMap.Pins.FirstOrDefault(p => p.Tag == pololin[0]));
+                            TheMap.Polylines.Remove(lineas[0]);
+                            TheMap.Pins.Remove(TheMap.Pins.FirstOrDefault(p => p.Tag == lineas[0]));
 
-                            var antigualinea = Math.Round(Location.CalculateDistance(pololin[0].Positions[0].Latitude, pololin[0].Positions[0].Longitude, pololin[0].Positions[1].Latitude, pololin[0].Positions[1].Longitude, DistanceUnits.Kilometers), 2);
+                            var antigualinea = Math.Round(Location.CalculateDistance(lineas[0].Positions[0].Latitude, lineas[0].Positions[0].Longitude, lineas[0].Positions[1].Latitude, lineas[0].Positions[1].Longitude, DistanceUnits.Kilometers), 2);
 
                             viewModel.Distancia = Math.Round(viewModel.Distancia - antigualinea, 2); // Restamos la distancia de la linea eliminada
                             viewModel.DistanciaMetros = Math.Round(viewModel.Distancia * 1000, 2).ToString() + " m";
@@ -313,13 +311,13 @@ namespace Croquis.Views
     // si los tenemos sale nuestra -PosiciOn actual y activamos el GPS
     private async void TheMap_Loaded(object sender, EventArgs e)
         {
-            var statu = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
+            var status = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
                   
 
             movableFrame.IsVisible = false; // Ocultar el frame
 
             //Peticion al momento para el que el gps pida la ubicación y no tengamos que esperar a GetCurrentPosition()
-            if (statu == PermissionStatus.Granted)
+            if (status == PermissionStatus.Granted)
             {
                 
                 Microsoft.Maui.Devices.Sensors.Location currentLocation = null;
@@ -484,21 +482,21 @@ namespace Croquis.Views
             bool ReturnPath=false;
 #endif
             using var captura = await TheMap.TakeSnapshot();
-            using var ap = SKBitmap.Decode(captura);
-            using (var canvas = new SKCanvas(ap))
+            using var bitmap = SKBitmap.Decode(captura);
+            using (var canvas = new SKCanvas(bitmap))
             {
                 using (var paint = new SKPaint())
                 {
                     paint.Color = SKColors.Black;
                     paint.TextSize = 40;
                     paint.TextAlign = SKTextAlign.Center;
-                    canvas.DrawText("DISTANCIA: " + Math.Round(viewModel.Distancia * 1000, 2).ToString() + " m      NODOS: " + viewModel.Nodos.ToString(), ap.Width / 2, 50, paint);
+                    canvas.DrawText("DISTANCIA: " + Math.Round(viewModel.Distancia * 1000, 2).ToString() + " m      NODOS: " + viewModel.Nodos.ToString(), bitmap.Width / 2, 50, paint);
                 }
             }
 
 
             var imagen = new MemoryStream();
-            ap.Encode(imagen, SKEncodedImageFormat.Png, 100); // el ultimo parametro es la calidad de la imagen 
+            bitmap.Encode(imagen, SKEncodedImageFormat.Png, 100); // el ultimo parametro es la calidad de la imagen 
             imagen.Position = 0;
 
             TheMap.Pins.Clear();
