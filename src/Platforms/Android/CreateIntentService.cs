@@ -16,9 +16,9 @@ public static class CreateIntentService
     {
         memoryStream.Position = 0;
 
-        byte[] byteArrayBytes = memoryStream.ToArray();
+        byte[] imagenBytes = memoryStream.ToArray();
 
-        global::Android.Content.ContentValues values = new();
+        ContentValues values = new();
         values.Put(MediaStore.IMediaColumns.DisplayName,"croquis");
         values.Put(MediaStore.IMediaColumns.MimeType,"image/png");
         values.Put(MediaStore.IMediaColumns.RelativePath, "Pictures/croquis");
@@ -42,14 +42,14 @@ public static class CreateIntentService
                 // collide when saved within the same second.
                 var filename = "c" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
                 var externalDir = MainActivity.Instance.GetExternalFilesDir(null);
-                var progressDir = Path.Combine(externalDir.AbsolutePath, "croquis");
+                var croquisDir = Path.Combine(externalDir.AbsolutePath, "croquis");
 
-                if (!Directory.Exists(progressDir))
+                if (!Directory.Exists(croquisDir))
                 {
-                    Directory.CreateDirectory(progressDir); // Create the folder if it doesn't exist
+                    Directory.CreateDirectory(croquisDir); // Create the folder if it doesn't exist
                 }
 
-                var filePath = Path.Combine(progressDir, filename);
+                var filePath = Path.Combine(croquisDir, filename);
                 var internalFile = new Java.IO.File(filePath);
 
                 // Obtiene la URI para el archivo interno
@@ -70,11 +70,11 @@ public static class CreateIntentService
                     uri = MainActivity.Instance.ContentResolver?.Insert(MediaStore.Images.Media.ExternalContentUri, values);
 
                     var outputStream = MainActivity.Instance.ContentResolver?.OpenOutputStream(uri);
-                    using var inputStreamGit = MainActivity.Instance.ContentResolver?.OpenInputStream(uriInternalFile);
+                    using var inputStream = MainActivity.Instance.ContentResolver?.OpenInputStream(uriInternalFile);
 
                     // Bytes come from ToArray, which copies the whole buffer regardless of
                     // Position.
-                    outputStream?.Write(byteArrayBytes, 0, byteArrayBytes.Length);
+                    outputStream?.Write(imagenBytes, 0, imagenBytes.Length);
                     outputStream.Flush();
                     outputStream.Close();
                 }
@@ -87,7 +87,7 @@ public static class CreateIntentService
             else
             {
                 var outputStream = MainActivity.Instance.ContentResolver?.OpenOutputStream(uri);
-                outputStream.Write(byteArrayBytes, 0, byteArrayBytes.Length);
+                outputStream.Write(imagenBytes, 0, imagenBytes.Length);
                 outputStream.Flush();
                 outputStream.Close();
             }
@@ -107,7 +107,7 @@ public static class CreateIntentService
             // Returns the result to the calling activity and closes this one, ending the sketch
             // session.
             MainActivity.Instance.SetResult(global::Android.App.Result.Ok, returnIntent);
-            MainActivity.Instance.Finish(); // Close the activit
+            MainActivity.Instance.Finish(); // Close the activity
         }
         catch
         {
