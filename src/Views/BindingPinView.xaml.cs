@@ -14,7 +14,7 @@ public partial class BindingPinView : Grid
             FrameTexto.IsVisible = false;  
             PuntoNodo.IsVisible = true;
         }
-        else if(display == string.Empty && segundoNodo & !punto)
+        else if(display == string.Empty && segundoNodo && !punto)
         {
             _display = string.Empty;
             FrameTexto.IsVisible = false;
@@ -22,7 +22,7 @@ public partial class BindingPinView : Grid
             // A second node keeps its layout space but is fully transparent, so it is invisible.
             PuntoNodo.Opacity = 0;
         }
-        else if (display != string.Empty & punto)
+        else if (display != string.Empty && punto)
         {            
             FrameTexto.IsVisible = false;
             Punto.IsVisible = true;

@@ -19,9 +19,7 @@ public partial class PopupMenu : Popup
     {
         // Keeps the tapped row's CommandParameter verbatim, trailing spaces included; null when
         // none is set.
-        string selectedValue = e.Parameter?.ToString();
-
-        Selected = selectedValue;
+        Selected = e.Parameter?.ToString();
         IsChanged = true;
 
         // Cerrar el popup actual
